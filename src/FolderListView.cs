@@ -3,7 +3,7 @@ namespace DiskSlicer {
     using System.Drawing;
     using System.Windows.Forms;
     using System.Collections.Generic;
-    using DiskSlicer.Properties;
+    using global::DiskSlicer.Properties;
 
     /// <summary>
     /// Tree view of the scan that grows as the report sends folder updates; every folder maps to

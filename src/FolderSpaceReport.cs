@@ -99,7 +99,7 @@ namespace DiskSlicer {
 			// A drive root such as "C:\" has no file name, so the full path is used as its name.
 			if(string.IsNullOrEmpty(folderName))
 				folderName = path;
-			FolderObject folder = new DiskSlicer.FolderObject (folderName, path, parent);
+			FolderObject folder = new FolderObject (folderName, path, parent);
 			try {
 			    if (folder.IsRoot) {
 					//Add a free space object
