@@ -46,6 +46,8 @@ namespace DiskSlicer
                     // removing it outright.
                     fileOperation.fFlags.FOF_ALLOWUNDO = true;
                     fileOperation.Execute();
+                    // Read by the tree (grey node, no menu) and saved with the session.
+                    mDiskObject.IsDeleted = true;
                 }
             }
             catch (IOException)
