@@ -876,6 +876,18 @@ namespace DiskSlicer
 				}
 		}
 		
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
+			// Mono docks the top panel at one row's height and only then grows it to fit both
+			// tool strips, so the content panel would stay over the second row.
+			toolStripContainer1.TopToolStripPanel.AutoSize = false;
+			toolStripContainer1.PerformLayout();
+			// Mono also keeps the buttons after the drive list where the first, narrow layout
+			// left them, over Open, Save and Copy.
+			toolStrip1.PerformLayout();
+		}
+		
 		private void OnClosing(object sender, FormClosingEventArgs e)
 		{
 			// The prompt is only shown for a session that already has a file. Cancel keeps the

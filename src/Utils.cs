@@ -91,9 +91,13 @@ namespace DiskSlicer
         // Return the drive the system directory is located on. **This won't work for 
         // volumes that are mount junctions on NTFS filesystems. eg. hd1 mounted off c:\media\hd1\
         // SystemDirectory will return c:\, not c:\media\hd1\**
+        // Where there is no system directory (Mono on Linux gives ""), the root of the current
+        // directory is returned instead, "/" there.
         internal static string GetDefaultDrive()
         {
             string sysDir = Environment.SystemDirectory;
+            if (sysDir.Length == 0)
+                sysDir = Directory.GetCurrentDirectory();
             string drive = Path.GetPathRoot(sysDir);
             return drive;
         }
