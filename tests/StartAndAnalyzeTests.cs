@@ -1,0 +1,85 @@
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using NUnit.Framework;
+
+namespace DiskSlicer.Tests
+{
+    [TestFixture, RequiresSTA]
+    public class StartAndAnalyzeTests
+    {
+        private MainForm form;
+
+        [SetUp]
+        public void SetUp()
+        {
+            form = Gui.Open();
+        }
+
+        [TearDown]
+        public void TearDown()
+        {
+            form.Dispose();
+        }
+
+        [Test]
+        public void StartShowsBothToolbarsTheDrivesAndThe3DPie()
+        {
+            ToolStripContainer container = Gui.Get<ToolStripContainer>(form, "toolStripContainer1");
+            foreach (string name in new string[] { "menuStrip1", "toolStrip1", "toolStrip2" })
+            {
+                ToolStrip strip = Gui.Get<ToolStrip>(form, name);
+                Assert.LessOrEqual(strip.Bottom, container.ContentPanel.Top, name + " lies under the content");
+                int right = 0;
+                foreach (ToolStripItem item in strip.Items)
+                {
+                    Assert.GreaterOrEqual(item.Bounds.Left, right, item.Name + " overlaps the item before it");
+                    right = item.Bounds.Right;
+                }
+            }
+
+            ToolStripComboBox drives = Gui.Get<ToolStripComboBox>(form, "toolStripComboBoxDrives");
+            Assert.AreEqual(Gui.FindDrive(drives, "/"), drives.SelectedIndex);
+            Gui.FindDrive(drives, Gui.Drive);
+            Assert.AreEqual(ViewType.Pie3D, form.View.ViewType);
+            Assert.IsInstanceOf<Pie3DView>(form.View);
+            Assert.AreEqual("Ready", Gui.Get<ToolStripStatusLabel>(form, "toolStripStatusLabel").Text);
+        }
+
+        [Test]
+        public void AnalyzeFillsTheTreeAndShowsTheRoot()
+        {
+            Gui.FillDrive();
+            Gui.Analyze(form, Gui.Drive);
+
+            TreeView tree = Gui.Tree(form);
+            Assert.AreEqual(1, tree.Nodes.Count);
+            FolderObject root = (FolderObject)tree.Nodes[0].Tag;
+            Assert.AreSame(root, tree.SelectedNode.Tag);
+            Assert.AreSame(root, form.View.CurrentFolder);
+            Assert.AreEqual(955000, root.TotalSize - root.SubObjects.Find(delegate(DiskObject o) { return o is FreeSpaceObject; }).Size);
+            Assert.IsNotNull(Gui.Node(form, "big"));
+            Assert.IsNotNull(Gui.Node(form, "mid"));
+            Assert.AreEqual(1, Gui.Node(form, "big").Nodes.Count);
+            StringAssert.IsMatch(@"^\d+h\d+m\d+s$", Gui.Get<ToolStripStatusLabel>(form, "toolStripStatusLabel").Text);
+            Assert.IsTrue(Gui.Get<ToolStripButton>(form, "toolStripButtonOpen").Enabled);
+            Assert.IsFalse(Gui.Get<ToolStripButton>(form, "toolStripButtonStop").Enabled);
+        }
+
+        [Test]
+        public void StopEndsARunningAnalysis()
+        {
+            ToolStripComboBox drives = Gui.Get<ToolStripComboBox>(form, "toolStripComboBoxDrives");
+            drives.SelectedIndex = Gui.FindDrive(drives, "/");
+            Gui.Click(form, "startAnalysisDriveToolStripMenuItem");
+            Assert.AreEqual("Analyzing...", Gui.Get<ToolStripStatusLabel>(form, "toolStripStatusLabel").Text);
+            Assert.IsFalse(Gui.Get<ToolStripButton>(form, "toolStripButtonStart").Enabled);
+            Assert.IsFalse(Gui.Get<ToolStripButton>(form, "toolStripButtonOpen").Enabled);
+
+            Gui.Click(form, "toolStripButtonStop");
+            ToolStripButton start = Gui.Get<ToolStripButton>(form, "toolStripButtonStart");
+            Gui.WaitFor(delegate { return start.Enabled; });
+            Assert.IsFalse(Gui.Get<ToolStripButton>(form, "toolStripButtonStop").Enabled);
+            StringAssert.IsMatch(@"^\d+h\d+m\d+s$", Gui.Get<ToolStripStatusLabel>(form, "toolStripStatusLabel").Text);
+        }
+    }
+}
