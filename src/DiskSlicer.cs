@@ -474,10 +474,11 @@ namespace DiskSlicer
                 // is added even when it holds 0 bytes. Its empty Path keeps the right-click menu
                 // off it. It is not a FolderObject, so double-clicking it does nothing.
                 DiskObject otherObject = new DiskObject("<Other>", "", (long)smallPercentages, null);
-                // Just in case we don't want weird "/0" stuff
+                // Just in case we don't want weird "/0" stuff. A share of the same total as the
+                // other items, free space left out of it where it is hidden.
                 double percentage = 0;
-                if (CurrentFolder.TotalSize != 0)
-                    percentage = smallPercentages / CurrentFolder.TotalSize;
+                if (totalSize != 0)
+                    percentage = smallPercentages / totalSize;
                 else
                     percentage = 100.0;
                 diskObjectPercentages.Add(new DiskObjectPercentage(otherObject, percentage));
