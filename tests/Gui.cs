@@ -9,6 +9,27 @@ using NUnit.Framework;
 namespace DiskSlicer.Tests
 {
     /// <summary>
+    /// Opens the main window before each test and closes it after.
+    /// </summary>
+    [RequiresSTA]
+    public abstract class FormFixture
+    {
+        internal MainForm form;
+
+        [SetUp]
+        public void OpenForm()
+        {
+            form = Gui.Open();
+        }
+
+        [TearDown]
+        public void CloseForm()
+        {
+            form.Dispose();
+        }
+    }
+
+    /// <summary>
     /// Drives the program as a user would: MainForm's own controls and handlers, reached by name,
     /// and a small drive (a bind-mounted scratch folder that tests/run.sh names) of known content.
     /// </summary>

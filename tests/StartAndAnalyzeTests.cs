@@ -4,23 +4,9 @@ using NUnit.Framework;
 
 namespace DiskSlicer.Tests
 {
-    [TestFixture, RequiresSTA]
-    public class StartAndAnalyzeTests
+    [TestFixture]
+    public class StartAndAnalyzeTests : FormFixture
     {
-        private MainForm form;
-
-        [SetUp]
-        public void SetUp()
-        {
-            form = Gui.Open();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            form.Dispose();
-        }
-
         [Test]
         public void StartShowsBothToolbarsTheDrivesAndThe3DPie()
         {
