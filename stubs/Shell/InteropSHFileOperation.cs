@@ -26,7 +26,7 @@ namespace Shell
         /// <summary>
         /// Runs the operation; a failure throws IOException (or UnauthorizedAccessException).
         /// </summary>
-        public bool Execute()
+        public void Execute()
         {
             if (!fFlags.FOF_ALLOWUNDO)
             {
@@ -34,7 +34,7 @@ namespace Shell
                     Directory.Delete(pFrom, true);
                 else
                     File.Delete(pFrom);
-                return true;
+                return;
             }
 
             string dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
@@ -63,7 +63,6 @@ namespace Shell
                     Directory.Delete(pFrom, true);
                 }
             }
-            return true;
         }
 
         private static void CopyFolder(string from, string to)

@@ -139,7 +139,7 @@ namespace System.Drawing.PieChart
         {
             double angle = degrees * Math.PI / 180;
             double middle = (startAngles[i] + sweeps[i] / 2) * Math.PI / 180;
-            double moved = i < displacements.Length ? displacements[i] : 0;
+            double moved = displacements[i];
             double rx = top.Width / 2, ry = top.Height / 2;
             return new PointF((float)(top.X + rx + rx * (reach * Math.Cos(angle) + moved * Math.Cos(middle))),
                               (float)(top.Y + ry + ry * (reach * Math.Sin(angle) + moved * Math.Sin(middle))));
