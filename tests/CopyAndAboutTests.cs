@@ -29,20 +29,11 @@ namespace DiskSlicer.Tests
         public void AboutOpensAndOkClosesIt()
         {
             bool seen = false;
-            Timer timer = new Timer();
-            timer.Interval = 50;
-            timer.Tick += delegate
+            Gui.PressWhenShown(delegate(Form open)
             {
-                foreach (Form open in Application.OpenForms)
-                    if (open is AboutForm)
-                    {
-                        seen = true;
-                        timer.Dispose();
-                        ((Button)open.AcceptButton).PerformClick();
-                        return;
-                    }
-            };
-            timer.Start();
+                seen |= open is AboutForm;
+                return open is AboutForm ? (Button)open.AcceptButton : null;
+            });
             Gui.Click(form, "aboutToolStripMenuItem");
             Assert.IsTrue(seen);
             foreach (Form open in Application.OpenForms)

@@ -74,14 +74,22 @@ namespace DiskSlicer.Tests
         }
 
         /// <summary>
-        /// Chooses the drive in the drive list and clicks Start, then waits for the scan to end.
+        /// Chooses the drive in the drive list and clicks the Start menu item or button.
         /// </summary>
-        public static void Analyze(MainForm form, string drive)
+        public static void Start(MainForm form, string drive, string item)
         {
             ToolStripComboBox drives = Get<ToolStripComboBox>(form, "toolStripComboBoxDrives");
             drives.SelectedIndex = FindDrive(drives, drive);
+            Click(form, item);
+        }
+
+        /// <summary>
+        /// Starts a scan of the drive and waits for it to end.
+        /// </summary>
+        public static void Analyze(MainForm form, string drive)
+        {
+            Start(form, drive, "toolStripButtonStart");
             ToolStripButton start = Get<ToolStripButton>(form, "toolStripButtonStart");
-            start.PerformClick();
             WaitFor(delegate { return start.Enabled; });
         }
 
@@ -105,6 +113,30 @@ namespace DiskSlicer.Tests
                 if (((FolderObject)node.Tag).Name == name)
                     return node;
             return null;
+        }
+
+        /// <summary>
+        /// Presses the button that 'find' picks in an open window, once one is shown; so a test
+        /// answers a modal box instead of waiting on it.
+        /// </summary>
+        public static void PressWhenShown(Func<Form, Button> find)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                foreach (Form open in Application.OpenForms)
+                {
+                    Button button = find(open);
+                    if (button != null)
+                    {
+                        timer.Dispose();
+                        button.PerformClick();
+                        return;
+                    }
+                }
+            };
+            timer.Start();
         }
 
         public static void Click(MainForm form, string item)

@@ -99,9 +99,7 @@ namespace DiskSlicer.Tests
             Assert.IsFalse(form.IsDisposed);
             Assert.IsTrue(form.Visible);
 
-            ToolStripComboBox drives = Gui.Get<ToolStripComboBox>(form, "toolStripComboBoxDrives");
-            drives.SelectedIndex = Gui.FindDrive(drives, "/");
-            Gui.Click(form, "toolStripButtonStart");
+            Gui.Start(form, "/", "toolStripButtonStart");
             FolderSpaceReport report = Gui.Get<FolderSpaceReport>(DiskViewController.Controller, "currentReport");
             Assert.IsTrue(report.Running);
 
@@ -115,24 +113,18 @@ namespace DiskSlicer.Tests
         }
 
         /// <summary>
-        /// Presses a button of the next message box, once it is shown.
+        /// Presses a button of the save prompt, once it is shown.
         /// </summary>
-        private static void Answer(string button)
+        private static void Answer(string text)
         {
-            Timer timer = new Timer();
-            timer.Interval = 50;
-            timer.Tick += delegate
+            Gui.PressWhenShown(delegate(Form open)
             {
-                foreach (Form open in Application.OpenForms)
+                if (open.Text == "Save file?")
                     foreach (Control control in open.Controls)
-                        if (control is Button && control.Text == button && open.Text == "Save file?")
-                        {
-                            timer.Dispose();
-                            ((Button)control).PerformClick();
-                            return;
-                        }
-            };
-            timer.Start();
+                        if (control is Button && control.Text == text)
+                            return (Button)control;
+                return null;
+            });
         }
     }
 }

@@ -54,9 +54,7 @@ namespace DiskSlicer.Tests
         [Test]
         public void StopEndsARunningAnalysis()
         {
-            ToolStripComboBox drives = Gui.Get<ToolStripComboBox>(form, "toolStripComboBoxDrives");
-            drives.SelectedIndex = Gui.FindDrive(drives, "/");
-            Gui.Click(form, "startAnalysisDriveToolStripMenuItem");
+            Gui.Start(form, "/", "startAnalysisDriveToolStripMenuItem");
             Assert.AreEqual("Analyzing...", Gui.Get<ToolStripStatusLabel>(form, "toolStripStatusLabel").Text);
             Assert.IsFalse(Gui.Get<ToolStripButton>(form, "toolStripButtonStart").Enabled);
             Assert.IsFalse(Gui.Get<ToolStripButton>(form, "toolStripButtonOpen").Enabled);
