@@ -128,6 +128,11 @@ namespace DiskSlicer {
 			        if(this.stopSignalled)
 			            break;
 			        
+			        // A folder link (a symbolic link or a junction) is not entered, so its target is
+			        // counted once and a link back up does not loop.
+			        if((File.GetAttributes(subFolder) & FileAttributes.ReparsePoint) != 0)
+			            continue;
+			        
 			        // Depth-first; the child adds itself to this folder through the parent it was
 			        // given.
 			        this.AnalyzeFolder (subFolder, folder);

@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using NUnit.Framework;
@@ -49,6 +51,24 @@ namespace DiskSlicer.Tests
             StringAssert.IsMatch(@"^\d+h\d+m\d+s$", Gui.Get<ToolStripStatusLabel>(form, "toolStripStatusLabel").Text);
             Assert.IsTrue(Gui.Get<ToolStripButton>(form, "toolStripButtonOpen").Enabled);
             Assert.IsFalse(Gui.Get<ToolStripButton>(form, "toolStripButtonStop").Enabled);
+        }
+
+        [Test]
+        public void AnalyzeDoesNotEnterFolderLinks()
+        {
+            Gui.FillDrive();
+            string again = Path.Combine(Gui.Drive, "again");
+            Process.Start("ln", "-s big " + again).WaitForExit();
+            try
+            {
+                Gui.Analyze(form, Gui.Drive);
+                FolderObject root = (FolderObject)Gui.Tree(form).Nodes[0].Tag;
+                Assert.AreEqual(955000, root.TotalSize - root.SubObjects.Find(delegate(DiskObject o) { return o is FreeSpaceObject; }).Size);
+            }
+            finally
+            {
+                File.Delete(again);
+            }
         }
 
         [Test]
