@@ -44,7 +44,7 @@ namespace DiskSlicer.Tests
             FolderObject root = (FolderObject)tree.Nodes[0].Tag;
             Assert.AreSame(root, tree.SelectedNode.Tag);
             Assert.AreSame(root, form.View.CurrentFolder);
-            Assert.AreEqual(955000, root.TotalSize - root.SubObjects.Find(delegate(DiskObject o) { return o is FreeSpaceObject; }).Size);
+            Assert.AreEqual(955000, UsedBytes(root));
             Assert.IsNotNull(Gui.Node(form, "big"));
             Assert.IsNotNull(Gui.Node(form, "mid"));
             Assert.AreEqual(1, Gui.Node(form, "big").Nodes.Count);
@@ -63,12 +63,17 @@ namespace DiskSlicer.Tests
             {
                 Gui.Analyze(form, Gui.Drive);
                 FolderObject root = (FolderObject)Gui.Tree(form).Nodes[0].Tag;
-                Assert.AreEqual(955000, root.TotalSize - root.SubObjects.Find(delegate(DiskObject o) { return o is FreeSpaceObject; }).Size);
+                Assert.AreEqual(955000, UsedBytes(root));
             }
             finally
             {
                 File.Delete(again);
             }
+        }
+
+        private static long UsedBytes(FolderObject root)
+        {
+            return root.TotalSize - root.SubObjects.Find(delegate(DiskObject o) { return o is FreeSpaceObject; }).Size;
         }
 
         [Test]
