@@ -436,9 +436,9 @@ namespace DiskSlicer
                 }
             }
 
-            // A folder with zero size adds no items. With groupSmall set, the list then holds only
-            // the "<Other>" entry.
-            if (CurrentFolder.TotalSize > 0)
+            // A folder with zero size, free space left out where it is hidden, adds no items. With
+            // groupSmall set, the list then holds only the "<Other>" entry.
+            if (totalSize > 0)
             {
                 foreach (DiskObject diskObject in CurrentFolder.SubObjects)
                 {

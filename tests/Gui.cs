@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -113,6 +114,19 @@ namespace DiskSlicer.Tests
                 if (((FolderObject)node.Tag).Name == name)
                     return node;
             return null;
+        }
+
+        /// <summary>
+        /// The items of the shown view's list, each as its name and share.
+        /// </summary>
+        public static string[] Percentages(MainForm form)
+        {
+            IList list = (IList)form.View.GetType().GetProperty("DiskObjectPercentages",
+                BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form.View, null);
+            string[] texts = new string[list.Count];
+            for (int i = 0; i < list.Count; i++)
+                texts[i] = list[i].ToString();
+            return texts;
         }
 
         /// <summary>

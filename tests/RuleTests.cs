@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Drawing;
 using System.Globalization;
 using System.Threading;
@@ -74,20 +73,10 @@ namespace DiskSlicer.Tests
             root.AddFile(new DiskObject("d", "/r/d", 4, root));
             Gui.Click(form, "toolStripButtonPie");
             form.View.CurrentFolder = root;
-            Assert.AreEqual(new string[] { "a 0.7", "b 0.29", "<Other> 0.01" }, Percentages());
+            Assert.AreEqual(new string[] { "a 0.7", "b 0.29", "<Other> 0.01" }, Gui.Percentages(form));
 
             DiskViewController.Controller.ShowFreeSpace = true;
-            Assert.AreEqual(new string[] { "<Free Space> 0.5", "a 0.35", "b 0.145", "<Other> 0.005" }, Percentages());
-        }
-
-        private string[] Percentages()
-        {
-            IList list = (IList)form.View.GetType().GetProperty("DiskObjectPercentages",
-                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form.View, null);
-            string[] texts = new string[list.Count];
-            for (int i = 0; i < list.Count; i++)
-                texts[i] = list[i].ToString();
-            return texts;
+            Assert.AreEqual(new string[] { "<Free Space> 0.5", "a 0.35", "b 0.145", "<Other> 0.005" }, Gui.Percentages(form));
         }
 
         [Test]

@@ -71,6 +71,18 @@ namespace DiskSlicer.Tests
             }
         }
 
+        [Test]
+        public void AnalyzeEndsOnADriveOfOnlyEmptyFolders()
+        {
+            Gui.FillDrive();
+            foreach (string file in Directory.GetFiles(Gui.Drive, "*", SearchOption.AllDirectories))
+                File.Delete(file);
+            Gui.Analyze(form, Gui.Drive);
+            string[] items = Gui.Percentages(form);
+            Assert.AreEqual(1, items.Length);
+            StringAssert.StartsWith("<Other> ", items[0]);
+        }
+
         private static long UsedBytes(FolderObject root)
         {
             return root.TotalSize - root.SubObjects.Find(delegate(DiskObject o) { return o is FreeSpaceObject; }).Size;
