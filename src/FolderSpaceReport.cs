@@ -1,6 +1,7 @@
 namespace DiskSlicer {
 	using System;
 	using System.Collections.Generic;
+	using System.Diagnostics;
 	using System.IO;
 	using System.Threading;
 
@@ -24,6 +25,11 @@ namespace DiskSlicer {
 		/// </summary>
 		DateTime lastUpdateSent = DateTime.MinValue;
 		List<FolderObject> updatedFoldersQueue = new List<FolderObject>();
+		/// <summary>
+		/// The scan thread of the last StartGeneration; it may still run for a moment after a stop.
+		/// </summary>
+		[NonSerialized]
+		Thread thread;
 
 		public FolderObject Root {
 			get {
@@ -40,13 +46,17 @@ namespace DiskSlicer {
             }
         }
 
+        // The subscribers are not part of the report, so they are not serialized with it.
+        [field: NonSerialized]
         public event EventHandler OnReportFinished;
+        [field: NonSerialized]
         public event EventHandler<FolderUpdatedEventArgs> OnFolderUpdated;
+        [field: NonSerialized]
         public event EventHandler OnReportStarted;
 		
 		public void StartGeneration (ReportGenerationOptions options) {
-			// Only one scan can run at a time for each report.
-			if(!this.stopSignalled)
+			// Only one scan can run at a time for each report, so a stopped scan must have ended.
+			if(!this.stopSignalled || (thread != null && thread.IsAlive))
 				throw new InvalidOperationException ("Thread is already running");
 			if(options.Drive == null)
 				throw new ArgumentException ("Drive cannot be null");
@@ -56,7 +66,7 @@ namespace DiskSlicer {
 			// Set before the thread starts so Running is already true when this method returns.
 			this.stopSignalled = false;
 			this.options = options;
-			Thread thread = new Thread (new ThreadStart (ReportGenerationThread));
+			thread = new Thread (new ThreadStart (ReportGenerationThread));
 			// A background thread does not keep the process alive when the app exits.
 			thread.IsBackground = true;
 			thread.Start ();
@@ -64,8 +74,10 @@ namespace DiskSlicer {
 		
 		public void StopGeneration () {
 			// Only raises a flag; the scan thread checks it between files and folders, so the stop
-			// happens soon after, not at once.
+			// happens soon after, not at once. A paused scan is let go so that it can stop.
 			this.stopSignalled = true;
+			if(!disposed)
+				continueEvent.Set();
 		}
 		
 		public void PauseGeneration () {
@@ -190,7 +202,10 @@ namespace DiskSlicer {
                         lastUpdateSent = DateTime.Now;
                     }
                 }
-                catch {}
+                catch (Exception e) {
+                    // The sent folders stay marked dirty and are not queued again, so this is traced.
+                    Trace.WriteLine(e);
+                }
             }
         }
 		
@@ -210,21 +225,22 @@ namespace DiskSlicer {
 			this.stopSignalled = true;
             EventHandler eventhandler1 = OnReportFinished;
             EventHandler<FolderUpdatedEventArgs> eventhandler2 = OnFolderUpdated;
-            // If either handler is missing, neither event fires and the queue is kept.
-            if(eventhandler1 != null && eventhandler2 != null) {
-			    try {
+            // Each event fires when it has a handler; with no update handler the queue is kept.
+			try {
+			    if(eventhandler2 != null) {
 			        //Create and fire a FolderUpdated-event
 			        FolderUpdatedEventArgs args = new FolderUpdatedEventArgs (updatedFoldersQueue);
                     int capacity = updatedFoldersQueue.Count;
                     updatedFoldersQueue = new List<FolderObject>(capacity);
 			        eventhandler2 (this, args);
+			    }
 
-			        //Create and fire a ReportFinished-event
+			    //Create and fire a ReportFinished-event
+			    if(eventhandler1 != null)
 			        eventhandler1 (this, EventArgs.Empty);
-			    }
-			    catch {
-			        
-			    }
+			}
+			catch (Exception e) {
+			    Trace.WriteLine(e);
 			}
 		}
 		
@@ -265,13 +281,17 @@ namespace DiskSlicer {
         }
 
         /// <summary>
-        /// Closing the wait handle means pause and continue can no longer be used.
+        /// Stops a running scan. Closing the wait handle means pause and continue can no longer be
+        /// used; while the scan thread still runs it may wait on the handle, which is then left to
+        /// the finalizer.
         /// </summary>
         private void Dispose (bool disposing) {
             if(!disposed) {
                 if(disposing) {
+                    StopGeneration();
                     // Free managed resources
-                    continueEvent.Close();
+                    if(thread == null || !thread.IsAlive)
+                        continueEvent.Close();
                 }
             }
             disposed = true;

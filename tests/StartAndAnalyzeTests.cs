@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
@@ -100,6 +101,24 @@ namespace DiskSlicer.Tests
             Gui.WaitFor(delegate { return start.Enabled; });
             Assert.IsFalse(Gui.Get<ToolStripButton>(form, "toolStripButtonStop").Enabled);
             StringAssert.IsMatch(@"^\d+h\d+m\d+s$", Gui.Get<ToolStripStatusLabel>(form, "toolStripStatusLabel").Text);
+        }
+
+        [Test]
+        public void StopEndsAPausedScanAndNoSecondStartsTillItHasEnded()
+        {
+            ToolStripButton start = Gui.Get<ToolStripButton>(form, "toolStripButtonStart");
+            FolderSpaceReport report = Gui.Get<FolderSpaceReport>(DiskViewController.Controller, "currentReport");
+            Gui.Start(form, "/", "toolStripButtonStart");
+            report.PauseGeneration();
+            DiskViewController.Controller.Stop();
+            // The stopped scan waits on this thread to report its end, so it is still running.
+            Assert.Throws<InvalidOperationException>(delegate { DiskViewController.Controller.Start("/"); });
+            Gui.WaitFor(delegate { return start.Enabled; });
+
+            // Disposing the report stops a running scan, which then ends as after Stop.
+            Gui.Start(form, "/", "toolStripButtonStart");
+            report.Dispose();
+            Gui.WaitFor(delegate { return start.Enabled; });
         }
     }
 }
