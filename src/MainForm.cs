@@ -271,8 +271,12 @@ namespace DiskSlicer
 			get
 			{
 				// Takes the text before the first space, the drive as written by SetDrives. For
-				// "C: - System" it returns "C:".
+				// "C: - System" it returns "C:". With no drive chosen there is none.
 				int index = toolStripComboBoxDrives.Text.IndexOf(' ');
+				if(index < 0)
+				{
+					return null;
+				}
 				return toolStripComboBoxDrives.Text.Substring(0,index);
 			}
 		}
@@ -891,7 +895,7 @@ namespace DiskSlicer
 		private void OnClosing(object sender, FormClosingEventArgs e)
 		{
 			// The prompt is only shown for a session that already has a file. Cancel keeps the
-			// form open. Yes saves before closing.
+			// form open. Yes saves before closing, and keeps the form open when the save fails.
 			if(filename != null && dirty)
 			{
 				DialogResult result =  MessageBox.Show("Do you want to save the current session?","Save file?",
@@ -903,7 +907,11 @@ namespace DiskSlicer
 						e .Cancel = true;
 						return;
 					case DialogResult .Yes:
-						DoSave(filename);
+						if(!DoSave(filename))
+						{
+							e .Cancel = true;
+							return;
+						}
 						break;
 				}
 			}
@@ -915,7 +923,8 @@ namespace DiskSlicer
 		
 		private void OnZoomChanged(object sender, EventArgs e)
 		{
-			float zoom = trackBarZoom.Value / 10.0f;
+			// The Zoom property keeps position 0 at 0.1.
+			float zoom = (float)Zoom;
 			controller.RunCommand(new ZoomCommand(zoom, View));
 		}
 		
@@ -995,6 +1004,7 @@ namespace DiskSlicer
 					                RightToLeft == RightToLeft .Yes ? (MessageBoxOptions .RtlReading | MessageBoxOptions .RightAlign) : 0 );
 				}
 			} 
+			d.Dispose();
 		}
 		
 		private void OnSave(object sender, EventArgs e)
@@ -1041,13 +1051,15 @@ namespace DiskSlicer
 		
 		private bool DoSaveAs()
 		{
-			SaveFileDialog d = new SaveFileDialog();
-			d.Filter = filter;
-			if(d.ShowDialog() == DialogResult .OK)
+			using(SaveFileDialog d = new SaveFileDialog())
 			{
-				// Returns false when the dialog is cancelled, so callers can tell nothing was
-				// written.
-				return DoSave(d.FileName);
+				d.Filter = filter;
+				if(d.ShowDialog() == DialogResult .OK)
+				{
+					// Returns false when the dialog is cancelled, so callers can tell nothing was
+					// written.
+					return DoSave(d.FileName);
+				}
 			}
 			return false;
 		}
@@ -1057,6 +1069,7 @@ namespace DiskSlicer
 		{
 			AboutForm form = new AboutForm();
 			form.ShowDialog();
+			form.Dispose();
 		}
 		
 		private void OnDonate(object sender, EventArgs e)

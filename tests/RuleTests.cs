@@ -97,7 +97,7 @@ namespace DiskSlicer.Tests
             Assert.AreEqual(1, bar.Value);
             bar.Value = 0;
             Assert.AreEqual(0.1, form.Zoom);
-            Assert.AreEqual(0.01f, form.View.Zoom);
+            Assert.AreEqual(0.1f, form.View.Zoom);
         }
 
         [Test]

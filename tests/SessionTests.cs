@@ -89,37 +89,46 @@ namespace DiskSlicer.Tests
         [Test]
         public void ClosingAsksToSaveUnsavedChangesAndStopsTheScan()
         {
-            string session = Path.Combine(folder, "session.xml");
+            string sub = Path.Combine(folder, "sub");
+            string session = Path.Combine(sub, "session.xml");
+            Directory.CreateDirectory(sub);
             Assert.IsTrue((bool)Gui.Call(form, "DoSave", session));
             Gui.Analyze(form, Gui.Drive);
 
             // Cancel in the box keeps the window open.
-            Answer("Cancel");
+            Answer("Save file?", "Cancel");
             form.Close();
             Assert.IsFalse(form.IsDisposed);
             Assert.IsTrue(form.Visible);
+
+            // Yes keeps it open too when the save fails, after the error box.
+            Directory.Delete(sub, true);
+            Answer("Save file?", "Yes");
+            Answer("Error", "OK");
+            form.Close();
+            Assert.IsFalse(form.IsDisposed);
+            Directory.CreateDirectory(sub);
 
             Gui.Start(form, "/", "toolStripButtonStart");
             FolderSpaceReport report = Gui.Get<FolderSpaceReport>(DiskViewController.Controller, "currentReport");
             Assert.IsTrue(report.Running);
 
             // No closes without saving, and the running scan is stopped.
-            DateTime saved = File.GetLastWriteTimeUtc(session);
-            Answer("No");
+            Answer("Save file?", "No");
             form.Close();
             Assert.IsTrue(form.IsDisposed);
             Assert.IsFalse(report.Running);
-            Assert.AreEqual(saved, File.GetLastWriteTimeUtc(session));
+            Assert.IsFalse(File.Exists(session));
         }
 
         /// <summary>
-        /// Presses a button of the save prompt, once it is shown.
+        /// Presses a button of the box with this title, once it is shown.
         /// </summary>
-        private static void Answer(string text)
+        private static void Answer(string title, string text)
         {
             Gui.PressWhenShown(delegate(Form open)
             {
-                if (open.Text == "Save file?")
+                if (open.Text == title)
                     foreach (Control control in open.Controls)
                         if (control is Button && control.Text == text)
                             return (Button)control;
