@@ -26,6 +26,7 @@ namespace DiskSlicer {
             base.UpdateView();
             Graphics graphics = this.CreateGraphics();
             SizeF size = this.MeasureTitle(graphics, this.ReportTitle);
+            graphics.Dispose();
             this.linePoints[0] = new PointF(this.Margins.Left, this.Margins.Bottom);
             // Leaves room for two title lines plus one pixel, so the top axis does not overlap the
             // title.
@@ -115,6 +116,7 @@ namespace DiskSlicer {
             for (int i = 0; i < this.legendPositions.Length; i++) {
                 graphics.DrawString(this.legendPositions[i].Label, this.LabelFont, this.LabelTextBrush, new PointF(this.legendPositions[i].Position, y), sf);
             }
+            sf.Dispose();
         }
 
         private void Recalculate() {
@@ -147,16 +149,14 @@ namespace DiskSlicer {
                 }
                 // for the legend...
                 this.legendPositions = new LegendInfoStruct[8];
-                float right = this.linePoints[2].X;
                 // Eight ticks at 12.5% steps; e.g. a 10 GB reference gives labels 1.25 GB, 2.5 GB
                 // ... 10 GB.
                 for (int i = 0; i < 8; i++) {
                     float v = (i + 1) * 0.125F;
                     long value = (long)(v * btotal);
                     string str = Utils.SizeToString(value);
-                    // The position scales the right edge's absolute X rather than the axis width,
-                    // so it ignores the left margin.
-                    float pos = v * right;
+                    // The position is that share of the axis width from its left end, as the bars.
+                    float pos = this.linePoints[1].X + v * xtotal;
                     this.legendPositions[i] = new LegendInfoStruct(str, pos);
                 }
             }

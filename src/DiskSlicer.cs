@@ -361,6 +361,7 @@ namespace DiskSlicer
             sf.Alignment = StringAlignment.Center;
             sf.LineAlignment = StringAlignment.Center;
             graphics.DrawString(label, LabelFont, LabelTextBrush, rect, sf);
+            sf.Dispose();
         }
         #endregion
 
@@ -480,7 +481,7 @@ namespace DiskSlicer
                 if (totalSize != 0)
                     percentage = smallPercentages / totalSize;
                 else
-                    percentage = 100.0;
+                    percentage = 1.0;
                 diskObjectPercentages.Add(new DiskObjectPercentage(otherObject, percentage));
             }
         }
@@ -504,6 +505,7 @@ namespace DiskSlicer
         #region Method: OnMouseMove / OnMouseClick / OnMouseDoubleClick
         protected override void OnMouseMove(MouseEventArgs e)
         {
+            base.OnMouseMove(e);
             UpdateMouseOverIndex(new PointF(e.X, e.Y));
         }
 
@@ -584,14 +586,14 @@ namespace DiskSlicer
             // The bitmap starts transparent, so it is filled white first. The clip is set to the
             // client rectangle so label placement keeps labels inside the copied image.
             Bitmap bitmap = new Bitmap(ClientSize.Width, ClientSize.Height);
-            Graphics gc = Graphics.FromImage(bitmap);
-
-            gc.FillRectangle(new SolidBrush(Color.White), ClientRectangle);
-            gc.SetClip(ClientRectangle);
-            DrawView(gc);
-
-            // The Graphics is released before the bitmap is handed to the clipboard.
-            gc.Dispose();
+            // The Graphics is released before the bitmap is handed to the clipboard, also when
+            // drawing throws.
+            using (Graphics gc = Graphics.FromImage(bitmap))
+            {
+                gc.FillRectangle(Brushes.White, ClientRectangle);
+                gc.SetClip(ClientRectangle);
+                DrawView(gc);
+            }
 
             Clipboard.SetImage(bitmap);
         }

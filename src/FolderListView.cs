@@ -85,6 +85,8 @@ namespace DiskSlicer {
                         // Deleted folders get no context menu.
                         if(folder != null && !folder.IsDeleted) {
                             FolderContextMenu menu = new FolderContextMenu(folder);
+                            // Released once it has closed and a click on it has run.
+                            menu.Closed += delegate { BeginInvoke(new MethodInvoker(menu.Dispose)); };
                             Point pos = view.PointToScreen(e.Location);
                             menu.Show(pos);
                         }

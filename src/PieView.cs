@@ -218,6 +218,7 @@ namespace DiskSlicer
                 // in the same order.
                 currentPos = currentAngle + currentSweep;
 
+                nextBrush.Dispose();
                 nextBrush = null;
             }
         }
@@ -359,6 +360,7 @@ namespace DiskSlicer
 
             // Use the size constraint actually used when drawing (for the title).
             SizeF titleSize = MeasureTitle(g, "Tg");
+            g.Dispose();
             float clientOffset = titleSize.Height + Margin.Top;
 
             float xWidth, yWidth;
