@@ -974,37 +974,38 @@ namespace DiskSlicer
 		
 		private void OnOpen(object sender, EventArgs e)
 		{
-			OpenFileDialog d = new OpenFileDialog();
-			d.Filter = filter;			
-			if(d.ShowDialog() == DialogResult.OK)
+			using(OpenFileDialog d = new OpenFileDialog())
 			{
-				bool successful = false;
-				try
+				d.Filter = filter;			
+				if(d.ShowDialog() == DialogResult.OK)
 				{
-					Cursor = Cursors.WaitCursor;
-					// The cursor is restored in the finally block even if Load throws.
-					successful = controller.Load(d.FileName);
-				}
-				finally
-				{
-					Cursor = Cursors.Default;
-				}
-				if(successful)
-				{
-					// The file name and clean state are recorded only after a successful load.
-					filename = d.FileName;
-					dirty = false;
-					Text = CreateWindowTitle(windowTitle, filename, false);
-					View.UpdateView();
-				}
-				else
-				{
-					MessageBox.Show("Could not open file","Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, 
-					                MessageBoxDefaultButton.Button1,
-					                RightToLeft == RightToLeft .Yes ? (MessageBoxOptions .RtlReading | MessageBoxOptions .RightAlign) : 0 );
-				}
-			} 
-			d.Dispose();
+					bool successful = false;
+					try
+					{
+						Cursor = Cursors.WaitCursor;
+						// The cursor is restored in the finally block even if Load throws.
+						successful = controller.Load(d.FileName);
+					}
+					finally
+					{
+						Cursor = Cursors.Default;
+					}
+					if(successful)
+					{
+						// The file name and clean state are recorded only after a successful load.
+						filename = d.FileName;
+						dirty = false;
+						Text = CreateWindowTitle(windowTitle, filename, false);
+						View.UpdateView();
+					}
+					else
+					{
+						MessageBox.Show("Could not open file","Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, 
+						                MessageBoxDefaultButton.Button1,
+						                RightToLeft == RightToLeft .Yes ? (MessageBoxOptions .RtlReading | MessageBoxOptions .RightAlign) : 0 );
+					}
+				} 
+			}
 		}
 		
 		private void OnSave(object sender, EventArgs e)
