@@ -124,7 +124,7 @@ namespace DiskSlicer {
             if (this.CurrentFolder == null) {
                 return;
             }
-            // The true argument is passed on to the base class; its meaning is not shown here.
+            // True groups the items under 1% into one "<Other>" bar.
             this.RecalculatePercentages(true);
             if (this.DiskObjectPercentages != null && this.DiskObjectPercentages.Count > 0) {
                 // Entry 0 serves as the 100% reference, so every bar width and scale value is a
@@ -142,7 +142,7 @@ namespace DiskSlicer {
                     // Doubles keep large byte counts precise; an item as large as the reference
                     // fills the full axis width, and a zero reference size gives infinite or NaN
                     // widths.
-                    width = (float)(xtotal * ((double)p.DiskObject.TotalSize / (double)btotal));
+                    width = (float)(xtotal * ((double)p.DiskObject.TotalSize / btotal));
                     FolderBarStruct bar = new FolderBarStruct(p.DiskObject, ypos, width, height);
                     this.folderBars.Add(bar);
                     ypos += (height + 10);

@@ -375,7 +375,7 @@ namespace DiskSlicer
             float x = (ClientSize.Width - titleSize.Width) / 2;
             // Drawn at the control's Margin.Top. PieView.CalculateSizes reserves space using the
             // same Margin.Top, so both must change together.
-            graphics.DrawString(title, TitleFont, TitleBrush, x, (float)Margin.Top);
+            graphics.DrawString(title, TitleFont, TitleBrush, x, Margin.Top);
         }
 
 
@@ -449,7 +449,7 @@ namespace DiskSlicer
                             continue;
                     }
 
-                    double percentage = (double)diskObject.TotalSize / (double)totalSize;
+                    double percentage = (double)diskObject.TotalSize / totalSize;
 
                     // Items under 1% go into one group. For example, out of 1000 bytes, a 9 byte
                     // file is grouped and a 10 byte file gets its own entry.

@@ -924,8 +924,7 @@ namespace DiskSlicer
 		private void OnZoomChanged(object sender, EventArgs e)
 		{
 			// The Zoom property keeps position 0 at 0.1.
-			float zoom = (float)Zoom;
-			controller.RunCommand(new ZoomCommand(zoom, View));
+			controller.RunCommand(new ZoomCommand((float)Zoom, View));
 		}
 		
 		private void OnToolbarShowFreeSpaceCommand(object sender, EventArgs e)

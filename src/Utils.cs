@@ -59,7 +59,7 @@ namespace DiskSlicer
             }
             // Anything at or below 0.9 MB stays in KB, so 500 bytes gives 0.49KB and zero gives
             // 0.00KB.
-            double dSize = (double)size / (double)divisor;
+            double dSize = size / divisor;
             return string.Format(CultureInfo.CurrentCulture, "{0:F2}{1}", dSize, suffix);
         }
 
@@ -98,8 +98,7 @@ namespace DiskSlicer
             string sysDir = Environment.SystemDirectory;
             if (sysDir.Length == 0)
                 sysDir = Directory.GetCurrentDirectory();
-            string drive = Path.GetPathRoot(sysDir);
-            return drive;
+            return Path.GetPathRoot(sysDir);
         }
 
         // Given a drive, validate it's valid and return true if it is
@@ -161,7 +160,7 @@ namespace DiskSlicer
             return length;
         }
 
-        internal static  DialogResult AskYesNo(string question)
+        internal static DialogResult AskYesNo(string question)
         {
             // Because the second button is the default, pressing Enter answers No.
             return MessageBox.Show(
