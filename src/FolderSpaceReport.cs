@@ -42,7 +42,7 @@ namespace DiskSlicer {
 
         public bool Running {
             get {
-                return !stopSignalled; ;
+                return !stopSignalled;
             }
         }
 
@@ -223,21 +223,21 @@ namespace DiskSlicer {
 		private void FireDone () {
 			//Set no wait state and not running flag
 			this.stopSignalled = true;
-            EventHandler eventhandler1 = OnReportFinished;
-            EventHandler<FolderUpdatedEventArgs> eventhandler2 = OnFolderUpdated;
+            EventHandler finishedHandler = OnReportFinished;
+            EventHandler<FolderUpdatedEventArgs> updatedHandler = OnFolderUpdated;
             // Each event fires when it has a handler; with no update handler the queue is kept.
 			try {
-			    if(eventhandler2 != null) {
+			    if(updatedHandler != null) {
 			        //Create and fire a FolderUpdated-event
 			        FolderUpdatedEventArgs args = new FolderUpdatedEventArgs (updatedFoldersQueue);
                     int capacity = updatedFoldersQueue.Count;
                     updatedFoldersQueue = new List<FolderObject>(capacity);
-			        eventhandler2 (this, args);
+			        updatedHandler (this, args);
 			    }
 
 			    //Create and fire a ReportFinished-event
-			    if(eventhandler1 != null)
-			        eventhandler1 (this, EventArgs.Empty);
+			    if(finishedHandler != null)
+			        finishedHandler (this, EventArgs.Empty);
 			}
 			catch (Exception e) {
 			    Trace.WriteLine(e);
@@ -264,7 +264,7 @@ namespace DiskSlicer {
 			updatedFoldersQueue.Add(folder);
 			
 			foreach(DiskObject diskObject in folder.SubObjects) {
-					if((diskObject is FolderObject)) {
+					if(diskObject is FolderObject) {
 						Implementation_MarkAllFoldersAsDirty (diskObject as FolderObject);
 					}
 			}

@@ -81,10 +81,10 @@ namespace DiskSlicer
             float distance = (float)Math.Sqrt(deltaFromCenter.X * deltaFromCenter.X + deltaFromCenter.Y * deltaFromCenter.Y);
             deltaFromCenter.X *= ToolTipDistance / distance;
             deltaFromCenter.Y *= ToolTipDistance / distance;
-            PointF tmpLabelPosition = new PointF(edge.X + deltaFromCenter.X, edge.Y + deltaFromCenter.Y);
+            PointF labelPosition = new PointF(edge.X + deltaFromCenter.X, edge.Y + deltaFromCenter.Y);
 
             // Draw label and line
-            DrawLabelAndLine(graphics, label, edge, tmpLabelPosition);
+            DrawLabelAndLine(graphics, label, edge, labelPosition);
         }
 		#endregion
 

@@ -363,21 +363,17 @@ namespace DiskSlicer
             g.Dispose();
             float clientOffset = titleSize.Height + Margin.Top;
 
-            float xWidth, yWidth;
+            float side, margin;
 
-            Size clientSize;
-            
-
-            clientSize = ClientSize;
             // The pie is square, so the smaller of the width and the height below the title limits
             // it.
-            xWidth = Math.Min(clientSize.Width, clientSize.Height - clientOffset);
+            side = Math.Min(ClientSize.Width, ClientSize.Height - clientOffset);
 
-            yWidth = Math.Max(1, pieMargin);
+            margin = Math.Max(1, pieMargin);
 
             // This is the radius. For example, a 600x500 client with a 40 pixel title band gives a
             // limit of 460, and (460 - 60) / 2 = 200 at zoom 1, so a 400 pixel pie.
-            float size = (int)(Zoom * (((xWidth - 2 * yWidth) / 2)));
+            float size = (int)(Zoom * (((side - 2 * margin) / 2)));
 
             // Centered horizontally and centered in the space below the title.
             pieCenter = new PointF(ClientSize.Width / 2, (ClientSize.Height - clientOffset) / 2 + clientOffset);
