@@ -6,11 +6,11 @@ namespace DiskSlicer {
         private IDiskViewGui gui;
         
         public CopyCommand (IDiskViewGui gui) {
-                        this.gui = gui;
+            this.gui = gui;
         }
         
         public void Execute () {
-                        gui.View.CopyToClipboard();
+            gui.View.CopyToClipboard();
         }
     }
 }

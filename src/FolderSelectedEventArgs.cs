@@ -15,7 +15,7 @@ namespace DiskSlicer {
         }
         
         public FolderSelectedEventArgs (FolderObject folder) {
-                        this.folder = folder;
+            this.folder = folder;
         }
     }
 }

@@ -101,7 +101,7 @@ namespace DiskSlicer
 			commandMap[reportToolStripMenuItem] = commandMap[toolStripButtonReport];
 			// Show Free Space gets its own command per item because each command is built around
 			// the item it reads.
-			commandMap[showFreeSpaceToolStripMenuItem ] = new ShowFreeSpaceCommand(showFreeSpaceToolStripMenuItem);
+			commandMap[showFreeSpaceToolStripMenuItem] = new ShowFreeSpaceCommand(showFreeSpaceToolStripMenuItem);
 			commandMap[startAnalysisDriveToolStripMenuItem] = commandMap[toolStripButtonStart];
 			commandMap[stopAnalysisToolStripMenuItem] = commandMap[toolStripButtonStop];
 			commandMap[copyToolStripMenuItem1] = commandMap[toolStripButtonCopy];
@@ -113,14 +113,14 @@ namespace DiskSlicer
 		private void SetViewState(DiskSlicer view)
 		{
 			toolStripButtonPie.Checked = view.ViewType == ViewType.Pie;
-			toolStripButton3DPie .Checked = view .ViewType == ViewType.Pie3D;
+			toolStripButton3DPie.Checked = view.ViewType == ViewType.Pie3D;
 			toolStripButtonBar.Checked = view.ViewType == ViewType.Bar;
-			toolStripButtonReport .Checked = view .ViewType == ViewType.Report;
+			toolStripButtonReport.Checked = view.ViewType == ViewType.Report;
 			
-			pieToolStripMenuItem.CheckState = (view .ViewType == ViewType.Pie) ? CheckState.Checked : CheckState.Unchecked;
-			Pie3DToolStripMenuItem .CheckState = (view .ViewType == ViewType.Pie3D) ? CheckState.Checked : CheckState.Unchecked;
-			barToolStripMenuItem.CheckState = (view .ViewType == ViewType.Bar) ? CheckState.Checked : CheckState.Unchecked;
-			reportToolStripMenuItem.CheckState = (view .ViewType == ViewType.Report) ? CheckState.Checked : CheckState.Unchecked;
+			pieToolStripMenuItem.CheckState = (view.ViewType == ViewType.Pie) ? CheckState.Checked : CheckState.Unchecked;
+			Pie3DToolStripMenuItem.CheckState = (view.ViewType == ViewType.Pie3D) ? CheckState.Checked : CheckState.Unchecked;
+			barToolStripMenuItem.CheckState = (view.ViewType == ViewType.Bar) ? CheckState.Checked : CheckState.Unchecked;
+			reportToolStripMenuItem.CheckState = (view.ViewType == ViewType.Report) ? CheckState.Checked : CheckState.Unchecked;
 		}
 		
 		private void OnCommand(object sender, EventArgs e)
@@ -160,19 +160,19 @@ namespace DiskSlicer
 				// Panel2 holds at most one view; the View getter relies on it being at index 0.
 				splitContainer.Panel2.Controls.Clear();
 				splitContainer.Panel2.Controls.Add(value);
-				value .Dock = DockStyle .Fill;
+				value.Dock = DockStyle.Fill;
 				SetViewState(value);
 			}
 		}
 		
 		public DiskSlicer LeftView
 		{
-			get { return splitContainer .Panel1.Controls[0] as DiskSlicer; }
+			get { return splitContainer.Panel1.Controls[0] as DiskSlicer; }
 			set
 			{
-				splitContainer .Panel1.Controls.Clear();
-				splitContainer .Panel1.Controls.Add(value);
-				value .Dock = DockStyle .Fill;
+				splitContainer.Panel1.Controls.Clear();
+				splitContainer.Panel1.Controls.Add(value);
+				value.Dock = DockStyle.Fill;
 				
 			}
 		}
@@ -184,7 +184,7 @@ namespace DiskSlicer
 			// updated the label.
 			if (InvokeRequired)
 			{
-				SetElapsedTimeMethod method =new SetElapsedTimeMethod( SetElapsedTime_Implementation );
+				SetElapsedTimeMethod method = new SetElapsedTimeMethod(SetElapsedTime_Implementation);
 				Invoke(method, new object[] {elapsed});
 			}
 			else
@@ -245,7 +245,7 @@ namespace DiskSlicer
 			// after a run.
 			if(state == GuiState.ReportRunning)
 			{
-				toolStripStatusLabel .Text = "Analyzing...";	
+				toolStripStatusLabel.Text = "Analyzing...";	
 			}
 		}
 		
@@ -898,18 +898,18 @@ namespace DiskSlicer
 			// form open. Yes saves before closing, and keeps the form open when the save fails.
 			if(filename != null && dirty)
 			{
-				DialogResult result =  MessageBox.Show("Do you want to save the current session?","Save file?",
+				DialogResult result = MessageBox.Show("Do you want to save the current session?","Save file?",
 				              MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2,
-				              RightToLeft == RightToLeft .Yes ? (MessageBoxOptions .RtlReading | MessageBoxOptions .RightAlign) : 0 );
+				              RightToLeft == RightToLeft.Yes ? (MessageBoxOptions.RtlReading | MessageBoxOptions.RightAlign) : 0 );
 				switch(result)
 				{
-					case DialogResult .Cancel:
-						e .Cancel = true;
+					case DialogResult.Cancel:
+						e.Cancel = true;
 						return;
-					case DialogResult .Yes:
+					case DialogResult.Yes:
 						if(!DoSave(filename))
 						{
-							e .Cancel = true;
+							e.Cancel = true;
 							return;
 						}
 						break;
@@ -931,7 +931,7 @@ namespace DiskSlicer
 		{
 			// CheckOnClick has already toggled the button, so the menu item copies its state
 			// before the command runs.
-			showFreeSpaceToolStripMenuItem .CheckState = toolStripButtonShowFree.Checked ? CheckState.Checked : CheckState.Unchecked;
+			showFreeSpaceToolStripMenuItem.CheckState = toolStripButtonShowFree.Checked ? CheckState.Checked : CheckState.Unchecked;
 			OnCommand(sender, e);
 		}
 		
@@ -939,7 +939,7 @@ namespace DiskSlicer
 		{
 			// Mirror of the toolbar handler: the menu item has already toggled and the button
 			// follows it.
-			toolStripButtonShowFree .Checked = showFreeSpaceToolStripMenuItem.CheckState == CheckState.Checked;
+			toolStripButtonShowFree.Checked = showFreeSpaceToolStripMenuItem.CheckState == CheckState.Checked;
 			OnCommand(sender, e);
 		}
 		
@@ -967,7 +967,7 @@ namespace DiskSlicer
 			{
 				return title;
 			}
-			return title + " - " + Path .GetFileName( filename) + (dirty ? "*" : "");
+			return title + " - " + Path.GetFileName(filename) + (dirty ? "*" : "");
 		}
 		
 		
@@ -1001,7 +1001,7 @@ namespace DiskSlicer
 					{
 						MessageBox.Show("Could not open file","Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, 
 						                MessageBoxDefaultButton.Button1,
-						                RightToLeft == RightToLeft .Yes ? (MessageBoxOptions .RtlReading | MessageBoxOptions .RightAlign) : 0 );
+						                RightToLeft == RightToLeft.Yes ? (MessageBoxOptions.RtlReading | MessageBoxOptions.RightAlign) : 0 );
 					}
 				} 
 			}
@@ -1034,7 +1034,7 @@ namespace DiskSlicer
 				{
 					MessageBox.Show("There was an error saving the file", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning,
 					                MessageBoxDefaultButton.Button1,
-					                RightToLeft == RightToLeft .Yes ? (MessageBoxOptions .RtlReading | MessageBoxOptions .RightAlign) : 0 );
+					                RightToLeft == RightToLeft.Yes ? (MessageBoxOptions.RtlReading | MessageBoxOptions.RightAlign) : 0 );
 					return false;
 				}
 			}
@@ -1054,7 +1054,7 @@ namespace DiskSlicer
 			using(SaveFileDialog d = new SaveFileDialog())
 			{
 				d.Filter = filter;
-				if(d.ShowDialog() == DialogResult .OK)
+				if(d.ShowDialog() == DialogResult.OK)
 				{
 					// Returns false when the dialog is cancelled, so callers can tell nothing was
 					// written.
@@ -1075,9 +1075,9 @@ namespace DiskSlicer
 		private void OnDonate(object sender, EventArgs e)
 		{
 			string url = "http://www.slicer-downloads.example/software/diskslicer";
-						// The launcher failures listed below become a message box instead of an
-						// unhandled exception.
-						bool bad = false;
+			// The launcher failures listed below become a message box instead of an unhandled
+			// exception.
+			bool bad = false;
 			try
 			{
 				System.Diagnostics.Process.Start(url);

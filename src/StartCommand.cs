@@ -8,12 +8,12 @@ namespace DiskSlicer {
         private IDiskViewGui gui;
         
         public StartCommand (IController controller, IDiskViewGui gui) {
-                        this.controller = controller;
+            this.controller = controller;
             this.gui = gui;
         }
         
         public void Execute () {
-                        string drive = gui.CurrentDrive;
+            string drive = gui.CurrentDrive;
             controller.Start (drive);
         }
     }

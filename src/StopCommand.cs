@@ -6,11 +6,11 @@ namespace DiskSlicer {
         private IController controller;
         
         public StopCommand (IController controller) {
-                        this.controller = controller;
+            this.controller = controller;
         }
         
         public void Execute () {
-                        controller.Stop();
+            controller.Stop();
         }
     }
 }

@@ -8,12 +8,12 @@ namespace DiskSlicer {
         private DiskSlicer view;
         
         public ZoomCommand (float zoom, DiskSlicer view) {
-                        this.zoom = zoom;
+            this.zoom = zoom;
             this.view = view;
         }
         
         public void Execute () {
-                        view.Zoom = this.zoom;
+            view.Zoom = this.zoom;
             view.UpdateView();
         }
     }
