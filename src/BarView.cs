@@ -151,7 +151,7 @@ namespace DiskSlicer {
                 this.legendPositions = new LegendInfoStruct[8];
                 // Eight ticks at 12.5% steps; e.g. a 10 GB reference gives labels 1.25 GB, 2.5 GB
                 // ... 10 GB.
-                for (int i = 0; i < 8; i++) {
+                for (int i = 0; i < this.legendPositions.Length; i++) {
                     float v = (i + 1) * 0.125F;
                     long value = (long)(v * btotal);
                     string str = Utils.SizeToString(value);

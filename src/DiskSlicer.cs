@@ -313,8 +313,7 @@ namespace DiskSlicer
         {
             // The RectangleF holds x, y, width and height, giving a 10 pixel inset on every side.
             // When the client area is under 20 pixels, width or height goes negative.
-            RectangleF newMargins = new RectangleF(10, 10, ClientSize.Width - 20, ClientSize.Height - 20);
-            Margins = newMargins;
+            Margins = new RectangleF(10, 10, ClientSize.Width - 20, ClientSize.Height - 20);
         }
         #endregion
 
@@ -427,8 +426,7 @@ namespace DiskSlicer
                     {
                         reservedSpace = checkFree.TotalSize;
 
-                        DisplayOptionStruct dos = DiskViewController.Controller.DisplayOptions;
-                        if (dos.ShowFreeSpace == false)
+                        if (DiskViewController.Controller.DisplayOptions.ShowFreeSpace == false)
                         {
                             totalSize -= reservedSpace;
                             break;

@@ -19,7 +19,7 @@ namespace DiskSlicer
 
         DateTime timeStarted;
 
-        DisplayOptionStruct dos = new DisplayOptionStruct();
+        DisplayOptionStruct displayOptions = new DisplayOptionStruct();
 
         Dictionary<ViewType, DiskSlicer> views = new Dictionary<ViewType, DiskSlicer>();
 
@@ -63,11 +63,11 @@ namespace DiskSlicer
         {
             get
             {
-                return dos;
+                return displayOptions;
             }
             set
             {
-                dos = value;
+                displayOptions = value;
             }
         }
         #endregion
@@ -160,11 +160,11 @@ namespace DiskSlicer
         {
             get
             {
-                return dos.ShowFreeSpace;
+                return displayOptions.ShowFreeSpace;
             }
             set
             {
-                dos.ShowFreeSpace = value;
+                displayOptions.ShowFreeSpace = value;
                 // Only the current view refreshes now. Other views pick up the option when
                 // SetCurrentView assigns their folder.
                 currentView.UpdateView();

@@ -191,8 +191,7 @@ namespace DiskSlicer {
                         FolderUpdatedEventArgs args = new FolderUpdatedEventArgs(updatedFoldersQueue);
                         // A new list replaces the queue because the handler takes the old one
                         // without copying it.
-                        int capacity = updatedFoldersQueue.Count;
-                        updatedFoldersQueue = new List<FolderObject>(capacity);
+                        updatedFoldersQueue = new List<FolderObject>(updatedFoldersQueue.Count);
 
                         //Fire the event
                         eventhandler(this, args);
@@ -230,8 +229,7 @@ namespace DiskSlicer {
 			    if(updatedHandler != null) {
 			        //Create and fire a FolderUpdated-event
 			        FolderUpdatedEventArgs args = new FolderUpdatedEventArgs (updatedFoldersQueue);
-                    int capacity = updatedFoldersQueue.Count;
-                    updatedFoldersQueue = new List<FolderObject>(capacity);
+                    updatedFoldersQueue = new List<FolderObject>(updatedFoldersQueue.Count);
 			        updatedHandler (this, args);
 			    }
 
