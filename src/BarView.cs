@@ -1,10 +1,8 @@
-using System;
 using System.Collections.Generic;
 
 namespace DiskSlicer {
     using System.Windows.Forms;
     using System.Drawing;
-    using System.Drawing.PieChart;
     /// <summary>
     /// Horizontal bar chart of the current folder's items: one row per item, with bar width
     /// proportional to that item's size relative to the first entry.

@@ -12,7 +12,7 @@ namespace DiskSlicer {
         /// Exposes the underlying list itself, so any change a caller makes alters the colors every
         /// view uses.
         /// </summary>
-        public static System.Collections.Generic.IList<Color> Colors {
+        public static IList<Color> Colors {
             get { return colors; }
         }
         public static Color FreeSpaceColor {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.Drawing;
 

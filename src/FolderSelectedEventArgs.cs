@@ -1,6 +1,4 @@
 namespace DiskSlicer {
-    using System;
-    
     /// <summary>
     /// Carries the folder chosen in a view so listeners can react to the selection; the folder is
     /// passed through as given.

@@ -1,5 +1,4 @@
 namespace DiskSlicer {
-	using System;
 	using System.Collections.Generic;
 	
 	
