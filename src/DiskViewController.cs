@@ -241,9 +241,9 @@ namespace DiskSlicer
                 settings.XmlResolver = null;
                 using (XmlReader reader = XmlReader.Create(sr, settings))
                 {
-                    // If Deserialize throws, currentReport keeps the previous report. Only the
-                    // exceptions caught below turn into false; others, such as malformed XML,
-                    // reach the caller.
+                    // If Deserialize throws, currentReport keeps the previous report. A document
+                    // that is malformed or not a session throws InvalidOperationException, which
+                    // turns into false like the file errors below.
                     currentReport = (FolderSpaceReport)serializer.Deserialize(reader);
                 }
 
@@ -282,6 +282,10 @@ namespace DiskSlicer
                 return false;
             }
             catch (System.IO.IOException)
+            {
+                return false;
+            }
+            catch (InvalidOperationException)
             {
                 return false;
             }

@@ -83,7 +83,7 @@ namespace DiskSlicer.Tests
 
             Assert.IsFalse(DiskViewController.Controller.Load(Path.Combine(folder, "missing.xml")));
             File.WriteAllText(session, "<FolderSpaceReport><Root>");
-            Assert.Throws<InvalidOperationException>(delegate { DiskViewController.Controller.Load(session); });
+            Assert.IsFalse(DiskViewController.Controller.Load(session));
         }
 
         [Test]
